@@ -151,11 +151,15 @@ public static class Program
         };
         foreach (Rigidbody rb in camController.towers.SelectMany(tower => tower.blocks))
         {
-            string state = rb == null ? "removed" : rb.isKinematic ? "kinematic" : "falling";
             string material = rb.GetComponent<MeshRenderer>().material?.name ?? "no material";
-            lines.Add($"{rb.gameObject.name}: standard '{rb.GetComponent<BlockScript>().standardid}', {material}, {state}");
+            lines.Add($"{rb.gameObject.name}: standard '{rb.GetComponent<BlockScript>().standardid}', {material}, {State(rb)}");
         }
         lines.Add($"TestButton colour {testButton.color}");
         return string.Join("\n", lines);
+    }
+
+    public static string State(Rigidbody rb)
+    {
+        return rb == null ? "removed" : rb.isKinematic ? "kinematic" : "falling";
     }
 }

@@ -91,6 +91,30 @@ public class GameManagerScript2 : MonoBehaviour
             }
         }
         Debug.Log(DataList.Count);
+
+        // sort the standards into their grade's list, then give each tower its own
+        sixthGradeList = new List<StackDataAPI2>();
+        seventhGradeList = new List<StackDataAPI2>();
+        eighthGradeList = new List<StackDataAPI2>();
+        foreach (var data in DataList)
+        {
+            if (data.grade == "6th Grade")
+            {
+                sixthGradeList.Add(data);
+            }
+            else if (data.grade == "7th Grade")
+            {
+                seventhGradeList.Add(data);
+            }
+            else if (data.grade == "8th Grade")
+            {
+                eighthGradeList.Add(data);
+            }
+        }
+        foreach (TowerController tower in FindObjectsOfType<TowerController>())
+        {
+            tower.LoadStackData();
+        }
     }
 
     // Update is called once per frame

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,7 +14,30 @@ public class TowerController : MonoBehaviour
 
     public void LoadStackData()
     {
-
+        // Each block takes the standard at its own place in the grade's list, in file order.
+        GameManagerScript2 gameManager = FindObjectOfType<GameManagerScript2>();
+        List<StackDataAPI2> gradeList = gameManager.eighthGradeList;
+        if (grade == 6)
+        {
+            gradeList = gameManager.sixthGradeList;
+        }
+        else if (grade == 7)
+        {
+            gradeList = gameManager.seventhGradeList;
+        }
+        for (int i = 0; i < blocks.Length && i < gradeList.Count; i++)
+        {
+            BlockScript block = blocks[i].GetComponent<BlockScript>();
+            block.id = gradeList[i].id;
+            block.subject = gradeList[i].subject;
+            block.grade = gradeList[i].grade;
+            block.mastery = gradeList[i].mastery;
+            block.domainid = gradeList[i].domainid;
+            block.domain = gradeList[i].domain;
+            block.cluster = gradeList[i].cluster;
+            block.standardid = gradeList[i].standardid;
+            block.standarddescription = gradeList[i].standarddescription;
+        }
     }
 
     public void PlayTestMyStack()
