@@ -232,7 +232,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            List<MonoBehaviour> behaviours = Object.FindObjectsOfType<MonoBehaviour>().ToList();
+            MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (MonoBehaviour behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
