@@ -79,10 +79,15 @@ public class BlockScript : MonoBehaviour
 
     void Update()
     {
-        // Any right-click hides an open panel, even when the pointer is over no block, because the
-        // close branch ignores hover state.
+        // A right-click that shows no other block's details hides an open panel, even when the
+        // pointer is over no block, because the close branch ignores hover state.
         if (isMouseHovered && Input.GetMouseButtonDown(1) && !isDisplayingDetails)
         {
+            // The panel is shared, so a block that showed it must not close it after this one.
+            foreach (BlockScript block in FindObjectsOfType<BlockScript>())
+            {
+                block.isDisplayingDetails = false;
+            }
             isDisplayingDetails = true;
             ShowDetails();
         }

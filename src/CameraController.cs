@@ -88,6 +88,7 @@ public class CameraController : MonoBehaviour
         // The configured speeds are saved before any disabling so they can be put back later.
         camXSpeed = cam.m_XAxis.m_MaxSpeed;
         camYSpeed = cam.m_YAxis.m_MaxSpeed;
+        DisableCameraMovement();
     }
 
     public void EnableCameraMovement()

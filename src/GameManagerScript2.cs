@@ -39,8 +39,8 @@ public class GameManagerScript2 : MonoBehaviour
         // split api results by new line
         foreach (var line in lines)
         {
-            // split objects by colon
-            var properties = line.Split(':');
+            // split objects at the first colon, so values keep their own colons
+            var properties = line.Split(new[] { ':' }, 2);
             Debug.Log(properties);
             if (properties.Length >= 2)
             {

@@ -69,6 +69,7 @@ public class SceneTests
     [Fact]
     public void TestButtonHighlightsOnlyWhileTheCameraMayNotRotate()
     {
+        Program.Run("down 0");
         Program.Run("hover TestButton");
         Assert.Equal(white, Program.testButton.color);
         Program.Run("hover");
@@ -108,6 +109,7 @@ public class SceneTests
     {
         MeshRenderer renderer = GameObject.Find("6-2").GetComponent<MeshRenderer>();
         Program.Run("wait 0.5");
+        Program.Run("down 0");
         Program.Run("hover 6-2");
         Assert.Equal("Wood", renderer.material.name);
         Program.Run("hover");
@@ -121,7 +123,6 @@ public class SceneTests
     [Fact]
     public void RightClickShowsTheHoveredBlocksDetailsAndTheNextHidesThem()
     {
-        Program.Run("up 0");
         Program.Run("down 1");
         Assert.False(Program.detailPanel.activeSelf);
         Program.Run("hover 7-3");
@@ -132,6 +133,13 @@ public class SceneTests
             Program.texts.Select(text => text.text));
         Program.Run("down 1");
         Assert.False(Program.detailPanel.activeSelf);
+        // A block earlier in the frame opens the panel that another block showed.
+        Program.Run("hover 7-3");
+        Program.Run("down 1");
+        Program.Run("hover 6-1");
+        Program.Run("down 1");
+        Assert.True(Program.detailPanel.activeSelf);
+        Assert.Equal("6.RP.A.1", Program.texts[2].text);
     }
 
     [Fact]
